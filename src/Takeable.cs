@@ -1,0 +1,6 @@
+using UnityEngine;
+
+// Marker: the player can take objects that carry it; the tag names the item.
+public class Takeable : MonoBehaviour
+{
+}
