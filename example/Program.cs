@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using CnControls;
 using UnityEngine;
 
 // The host's part: it opens scene 0, runs frames on the engine stand-in, takes the player's input as typed
@@ -75,7 +74,7 @@ public class Host
         else if (command == "e" || command == "q")
             Input.Press(command == "e" ? KeyCode.E : KeyCode.Q);
         else if (command == "hand")
-            CnInputManager.Press("hand");
+            Input.PressButton("hand");
         else if (command == "drop")
             ray.DropItem();
         else if (command == "syringe")
@@ -123,8 +122,8 @@ public class Host
             state += $" (garage open={garage.garageAnimator.GetBool("open")} timerdown={garage.timerdown})";
         if (ray.hidePlaceHolderCam.enabled)
             state += " | hide camera at " + ray.hidePlaceHolderCam.transform.position + " facing " + ray.hidePlaceHolderCam.transform.forward;
-        return time + $"crosshair {ray.crosshair.sprite.name} | \"{ray.pressEObj.text}\" \"{ray.infoText.text}\" | hand button {(ray.handButton.activeSelf ? "on" : "off")}"
-            + $" | drop button {(ray.dropBTN.activeSelf ? "on" : "off")} | held {(ray.movingObjName == "" ? "-" : ray.movingObjName)}"
+        return time + $"crosshair {ray.crosshair.sprite?.name ?? "none"} | \"{ray.pressEObj.text}\" \"{ray.infoText.text}\" | hand button {(ray.handButton.activeSelf ? "on" : "off")}"
+            + $" | drop button {(ray.dropBTN.activeSelf ? "on" : "off")} | held {(string.IsNullOrEmpty(ray.movingObjName) ? "-" : ray.movingObjName)}"
             + $" | aim {state} | hidden {ray.hide} | control {(ray.myController.enabled ? "on" : "off")}";
     }
 }

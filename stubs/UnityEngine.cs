@@ -259,13 +259,16 @@ namespace UnityEngine
     public static class Input
     {
         internal static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
+        internal static readonly HashSet<string> buttons = new HashSet<string>();
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static bool GetKeyDown(KeyCode key) => keys.Contains(key);
+        public static bool GetButtonDown(string buttonName) => buttons.Contains(buttonName);
         public static float GetAxis(string axisName) => axes.TryGetValue(axisName, out var v) ? v : 0;
 
-        // The host's side: a key goes down, or the mouse moves, for the next frame.
+        // The host's side: a key or a named button goes down, or the mouse moves, for the next frame.
         public static void Press(KeyCode key) => keys.Add(key);
+        public static void PressButton(string buttonName) => buttons.Add(buttonName);
         public static void MoveMouse(float x, float y) { axes["Mouse X"] = x; axes["Mouse Y"] = y; }
     }
 
@@ -336,6 +339,7 @@ namespace UnityEngine
             objects.RemoveAll(doomed.Contains);
             doomed.Clear();
             Input.keys.Clear();
+            Input.buttons.Clear();
             Input.axes.Clear();
             frameCount++;
             if (loading != null)
