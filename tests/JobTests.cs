@@ -24,8 +24,9 @@ public class JobTests
     [Fact]
     public void MenuPlayShowsBlinkingLoadingThenLoadsTheGameOnce()
     {
-        var menu = new Host();
         int banners = ReklamScript.bannersAsked;
+        var menu = new Host();
+        Assert.Equal(banners + 1, ReklamScript.bannersAsked);
         var text = Find("LoadingText").GetComponent<UnityEngine.UI.Text>();
         Assert.Equal("", text.text);
         menu.Run("play");
@@ -33,7 +34,7 @@ public class JobTests
         menu.Run("wait 1.48");
         Assert.Equal(0.5f, text.color.a, 0.05f);
         menu.Run("play");
-        Assert.Equal(banners + 2, ReklamScript.bannersAsked);
+        Assert.Equal(banners + 3, ReklamScript.bannersAsked);
         menu.Run("wait 1.45");
         Assert.Equal(0, SceneManager.activeScene);
         menu.Run("wait 0.1");
