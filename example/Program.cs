@@ -30,17 +30,11 @@ public class Host
         }
     }
 
-    static T FindAny<T>()
-    {
-        foreach (var o in Engine.objects)
-            if (o.GetComponent<T>() != null)
-                return o.GetComponent<T>();
-        return default;
-    }
+    static T FindAny<T>() where T : UnityEngine.Object => UnityEngine.Object.FindObjectOfType<T>();
 
     static PlayerRay Ray => FindAny<PlayerRay>();
 
-    public void Frames(int count)
+    void Frames(int count)
     {
         for (int i = 0; i < count; i++)
             Engine.Frame();
