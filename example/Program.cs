@@ -77,10 +77,9 @@ public class Host
             ray.Init();
         else if (command == "die")
             FindAny<Executioner>().playerDead = true;
-        else if (command == "mouse" && words.Length == 3 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var dx)
-            && float.TryParse(words[2], NumberStyles.Float, CultureInfo.InvariantCulture, out var dy))
+        else if (command == "mouse" && words.Length == 3 && Number(words[1], out var dx) && Number(words[2], out var dy))
             Input.MoveMouse(dx, dy);
-        else if (command == "wait" && words.Length == 2 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var seconds) && seconds >= 0)
+        else if (command == "wait" && words.Length == 2 && Number(words[1], out var seconds) && seconds >= 0)
         {
             Frames((int)Math.Round(seconds / Time.deltaTime));
             return Status();
@@ -90,6 +89,8 @@ public class Host
         Frames(1);
         return Status();
     }
+
+    static bool Number(string word, out float value) => float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
     // One line of what the player sees and hears of the scene's state.
     public string Status()
@@ -103,17 +104,19 @@ public class Host
         }
         var aim = ray.hit.transform;
         var state = aim == null ? "nothing" : aim.name;
-        if (aim != null && aim.GetComponentInParent<Animator>() != null)
-            state += " open=" + aim.GetComponentInParent<Animator>().GetBool("open");
-        if (aim != null && aim.GetComponent<Door>() != null)
-            state += " locked=" + aim.GetComponent<Door>().locked;
-        if (aim != null && aim.GetComponent<Drawer>() != null)
-            state += " drawer.open=" + aim.GetComponent<Drawer>().open + " at " + aim.position;
-        if (aim != null && aim.GetComponent<Rigidbody>() != null)
-            state += " rigidbody";
-        var garage = FindAny<GarageDoor>();
-        if (aim != null && aim.CompareTag("garagebutton") || aim != null && aim.CompareTag("garagebutton2"))
-            state += $" (garage open={garage.garageAnimator.GetBool("open")} timerdown={garage.timerdown})";
+        if (aim != null)
+        {
+            if (aim.GetComponentInParent<Animator>() != null)
+                state += " open=" + aim.GetComponentInParent<Animator>().GetBool("open");
+            if (aim.GetComponent<Door>() != null)
+                state += " locked=" + aim.GetComponent<Door>().locked;
+            if (aim.GetComponent<Drawer>() != null)
+                state += " drawer.open=" + aim.GetComponent<Drawer>().open + " at " + aim.position;
+            if (aim.GetComponent<Rigidbody>() != null)
+                state += " rigidbody";
+            if (aim.CompareTag("garagebutton") || aim.CompareTag("garagebutton2"))
+                state += $" (garage open={FindAny<GarageDoor>().garageAnimator.GetBool("open")} timerdown={FindAny<GarageDoor>().timerdown})";
+        }
         if (ray.hidePlaceHolderCam.enabled)
             state += " | hide camera at " + ray.hidePlaceHolderCam.transform.position + " facing " + ray.hidePlaceHolderCam.transform.forward;
         return time + $"crosshair {ray.crosshair.sprite?.name ?? "none"} | \"{ray.pressEObj.text}\" \"{ray.infoText.text}\" | hand button {(ray.handButton.activeSelf ? "on" : "off")}"
