@@ -297,8 +297,9 @@ public class PlayerRay : MonoBehaviour
                             else
                             {
                                 // The controller stays disabled for the whole time the player is
-                                // hidden, so this check admits the exit.
-                                if (myController.isActiveAndEnabled == false)
+                                // hidden, and mouse look stays on until an exit starts, so this check
+                                // admits one exit.
+                                if (myController.isActiveAndEnabled == false && moouseLookForHide.enabled)
                                 {
                                     StartCoroutine(NoHideRoutine());
                                 }

@@ -267,7 +267,7 @@ public class JobTests
         Assert.NotEqual(facing, holder.forward.x, 2);
         Do("go door");
         Assert.True(Ray.hide);
-        Do("e", "wait 2.3");
+        Do("e", "wait 2.1", "e", "wait 0.2");
         Assert.False(Ray.myController.enabled);
         Do("wait 0.15");
         Assert.Equal((true, false, false), (Ray.myController.enabled, Ray.hide, Ray.hidePlaceHolderCam.enabled));
