@@ -38,7 +38,7 @@ public class PlayerRay : MonoBehaviour
 
     public Door blackDOor;
 
-    bool goHideBool, goHidelLookBool, goHideBool2, goHideLookbool2;
+    bool goHideBool, goHideLookBool, goHideBool2, goHideLookBool2;
 
     Executioner exe;
 
@@ -51,9 +51,9 @@ public class PlayerRay : MonoBehaviour
         cam = Camera.main;
         infoText.text = pressEObj.text = string.Empty;
         goHideBool = false;
-        goHidelLookBool = false;
+        goHideLookBool = false;
         goHideBool2 = false;
-        goHideLookbool2 = false;
+        goHideLookBool2 = false;
 
         dropBTN.SetActive(false);
         handButton.SetActive(false);
@@ -68,9 +68,9 @@ public class PlayerRay : MonoBehaviour
        
         infoText.text = pressEObj.text = string.Empty;
         goHideBool = false;
-        goHidelLookBool = false;
+        goHideLookBool = false;
         goHideBool2 = false;
-        goHideLookbool2 = false;
+        goHideLookBool2 = false;
         hide = false;
     }
     void Update()
@@ -481,7 +481,7 @@ public class PlayerRay : MonoBehaviour
             hidePlaceHolderCam.transform.position = Vector3.Lerp(hidePlaceHolderCam.transform.position,myHide.hideCam.transform.position,Time.deltaTime*2);
         }
 
-        if (hidePlaceHolderCam.isActiveAndEnabled && goHidelLookBool)
+        if (hidePlaceHolderCam.isActiveAndEnabled && goHideLookBool)
         {
             // The rotation turns at deltaTime*4 per frame, twice the rate of the position move.
             Quaternion targetRotation = Quaternion.LookRotation(hidePlaceHolderCam.transform.position - myHide.hideCam.transform.position);
@@ -496,7 +496,7 @@ public class PlayerRay : MonoBehaviour
             hidePlaceHolderCam.transform.position = Vector3.Lerp(hidePlaceHolderCam.transform.position, cam.transform.position, Time.deltaTime * 2);
         }
 
-        if (hidePlaceHolderCam.isActiveAndEnabled && goHideLookbool2)
+        if (hidePlaceHolderCam.isActiveAndEnabled && goHideLookBool2)
         {
             Quaternion targetRotation = Quaternion.LookRotation(hidePlaceHolderCam.transform.position - cam.transform.position);
 
@@ -634,7 +634,7 @@ public class PlayerRay : MonoBehaviour
         yield return new WaitForSeconds(0.5f);
 
         // Turning starts 0.5 s after moving, so the camera moves before it rotates.
-        goHidelLookBool = true;
+        goHideLookBool = true;
         
         yield return new WaitForSeconds(1.5f);
 
@@ -648,7 +648,7 @@ public class PlayerRay : MonoBehaviour
         AudioManager.Instance.PlaySound(myHide.closeSfx, 1.0f);
 
         hide = true;
-        goHidelLookBool = false;
+        goHideLookBool = false;
         goHideBool = false;
     }
 
@@ -672,7 +672,7 @@ public class PlayerRay : MonoBehaviour
 
         yield return new WaitForSeconds(0.5f);
 
-        goHideLookbool2 = true;
+        goHideLookBool2 = true;
 
         yield return new WaitForSeconds(1.5f);
 
@@ -687,7 +687,7 @@ public class PlayerRay : MonoBehaviour
 
         myController.enabled = true;
         hide = false;
-        goHideLookbool2 = false;
+        goHideLookBool2 = false;
         goHideBool2 = false;
     }
 }
