@@ -439,7 +439,7 @@ public class PlayerRay : MonoBehaviour
                             FindObjectOfType<jumpscare>().JUMPSCARED();
                         }
 
-                        if (!d.GetComponent<Door>().locked)
+                        if (!d.locked)
                         {
                             if (d.transform.GetComponent<Animator>().GetBool("open"))
                             {
