@@ -5,8 +5,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Each job of the game driven as a player would, through the start's own scenes and commands.
-public class JobTests
+// Each thing the player does, driven as a player would, through the start's own scenes and commands.
+public class GameTests
 {
     readonly Host game = new Host(1);
 
