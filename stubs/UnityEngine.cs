@@ -243,7 +243,7 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        public const float Deg2Rad = MathF.PI / 180, Rad2Deg = 180 / MathF.PI;
+        public const float Deg2Rad = MathF.PI / 180;
         public static float Clamp01(float t) => Math.Clamp(t, 0, 1);
         public static float PingPong(float t, float length) => length - Math.Abs(t - MathF.Floor(t / (2 * length)) * 2 * length - length);
     }
